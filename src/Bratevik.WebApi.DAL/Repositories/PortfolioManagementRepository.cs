@@ -43,7 +43,7 @@ namespace Bratevik.WebApi.DAL.Repositories
         {
             IEnumerable<SiteDetail> tmp = null;
 
-            SiteDetail sc = null;
+            SiteDetail siteDetail = null;
 
             const string sql = @"SELECT sd.[id],
                                   [databasename],
@@ -143,11 +143,11 @@ namespace Bratevik.WebApi.DAL.Repositories
                     ClientSiteID = siteId
                 };
 
-                sc = _db.Query<SiteDetail>(sql, p).ToList().SingleOrDefault();
+                siteDetail = _db.Query<SiteDetail>(sql, p).ToList().SingleOrDefault();
 
             }
 
-            tmp = new List<SiteDetail>() { sc };
+            tmp = new List<SiteDetail>() { siteDetail };
 
             return tmp;
         }
